@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[AddComponentMenu ("DalleRio/SpeedRun/Disable Renderes")]
+public class DisableRenderes : MonoBehaviour {
+
+	// Use this for initialization
+	void Start ()
+	{
+        renderer.enabled = false;
+    }
+}
