@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class entityTypes : MonoBehaviour
+{
+    public int carSlot; // the lane (1 to 4) its car was last placed in
+}
