@@ -121,8 +121,8 @@ public class GameManager : MonoBehaviour {
         }
         sec = timer % 60;
         min = timer / 60;
-        // hour is derived from min, but min is not wrapped at 60, so 3700 s shows as 01:61:40.
         hour = min / 60;
+        min %= 60;
         // Pads single digits to two, so 5 s reads "05".
         if (sec.ToString().Length == 1)
             sSec = "0" + sec.ToString();
@@ -138,6 +138,12 @@ public class GameManager : MonoBehaviour {
             sHour = hour.ToString();
         // GUI.Label only works inside OnGUI, so this method must be called from there.
         GUI.Label(new Rect(Screen.width - 200, 10, 200, 30), sHour + ":" + sMin + ":" + sSec);
+    }
+
+    void OnGUI()
+    {
+        GUI.skin = HUDSkin;
+        timeManager();
     }
 
     public bool isGameStarted()

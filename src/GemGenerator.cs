@@ -33,7 +33,9 @@ public class GemGenerator : MonoBehaviour {
 	
 	void generateGems(){
 		chance = Random.Range(0, 5);
-		// Each run is 5 to 15 gems, since the int upper bound is exclusive.
+		// Each run is 5 to 15 gems, since the int upper bound is exclusive; drawn only while no
+		// run is live, so checkForLastGem scans with the length of the run that was laid.
+		if(gemActive == false)
 		countRandom = Random.Range(5,16);
 		if(gemMesh.Length > 0)
 			whatGems = Random.Range(0, gemMesh.Length);
@@ -162,8 +164,7 @@ public class GemGenerator : MonoBehaviour {
 		if(player.transform.position.z > tempLastGem + 2f){
 			gemActive = false;
 			// Scans names with a margin beyond the latest run, from gemCount-countRandom-5 up to
-			// gemCount+countRandom+9; countRandom may already have been redrawn by generateGems
-			// this step.
+			// gemCount+countRandom+9, countRandom being the length of that run.
 			for(int i = (gemCount - countRandom)-5; i < gemCount+countRandom+10; i++){
 				if(GameObject.Find("GEM" + i.ToString()) != null){
 					ObjectPool.instance.PoolObject(GameObject.Find("GEM" + i.ToString()));

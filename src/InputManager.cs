@@ -126,13 +126,12 @@ public class InputManager : MonoBehaviour
 
     public bool GetRightPressed()
     {
-        // Right is reported from the left keys, and left below from the right keys.
-        return buttonLeftPressed || ALTbuttonLeftPressed;
+        return buttonRightPressed || ALTbuttonRightPressed;
     }
 
     public bool GetLeftPressed()
     {
-        return buttonRightPressed || ALTbuttonRightPressed;
+        return buttonLeftPressed || ALTbuttonLeftPressed;
     }
 
     public float GetAccelerometer()
