@@ -129,6 +129,7 @@ public class GameTests
     [Fact]
     public void SoundButtonSwitchesAndSavesTheVolumeForTheNextLevel()
     {
+        AudioListener.volume = 0;
         Run(1);
         Assert.Equal(1, AudioListener.volume);
         Send("OnSoundButtonClick");
