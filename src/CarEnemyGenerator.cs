@@ -138,14 +138,14 @@ public class CarEnemyGenerator : MonoBehaviour {
        		    {
       				carAdd.transform.position = carPosition;
                     carAdd.transform.GetComponent<AICarMotor>().enabled = true;
-                }
                     carAdd.transform.name = "car" + carCount.ToString();
+                }
 				tempPosZ += 1;
 			}	
 				tempPosZ = 0;
-                    // Records the z of the newest car so the run counts as passed only after the
-                    // player is beyond it.
-                    tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
+                    // Records the z of the newest car, when the pool had one, so the run counts as
+                    // passed only after the player is beyond it.
+                    if (carAdd) tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
 					carActive = true;
 		break;
 		
@@ -165,7 +165,7 @@ public class CarEnemyGenerator : MonoBehaviour {
 				tempPosZ += 1;
 			}	
 				tempPosZ = 0;
-                tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
+                if (carAdd) tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
 				carActive = true;
 		break;
 		
@@ -185,7 +185,7 @@ public class CarEnemyGenerator : MonoBehaviour {
 				tempPosZ += 1;
 			}	
 					tempPosZ = 0;
-					tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
+					if (carAdd) tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
 					carActive = true;
 		break;
 		
@@ -205,15 +205,16 @@ public class CarEnemyGenerator : MonoBehaviour {
 				tempPosZ += 1;
 			}	
 				tempPosZ = 0;
-				tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
+				if (carAdd) tempLastcar =  GameObject.Find("car" + carCount.ToString()).transform.position.z;
 				carActive = true;
 		break;
 		}
 	}
 	
 	void checkForLastcar(){
-		// Triggers once the player is playerDistance (15) units past the last car's z.
-		if(player.transform.position.z > tempLastcar + playerDistance){
+		// Releases the live run, once, when the player is playerDistance (15) units past the last
+		// car's z.
+		if(carActive && player.transform.position.z > tempLastcar + playerDistance){
 			carActive = false;
 			// Searches a margin of names around the latest numbers, from carCount-countRandom-5 up
 			// to carCount+countRandom+9, so stragglers from nearby runs are also pooled; with

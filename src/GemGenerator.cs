@@ -160,8 +160,8 @@ public class GemGenerator : MonoBehaviour {
 	}
 	
 	void checkForLastGem(){
-		// A gem run is released once the player is 2 units past its last gem.
-		if(player.transform.position.z > tempLastGem + 2f){
+		// A live gem run is released, once, when the player is 2 units past its last gem.
+		if(gemActive && player.transform.position.z > tempLastGem + 2f){
 			gemActive = false;
 			// Scans names with a margin beyond the latest run, from gemCount-countRandom-5 up to
 			// gemCount+countRandom+9, countRandom being the length of that run.

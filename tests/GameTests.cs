@@ -213,6 +213,14 @@ public class GameTests
         RunUntil(() => !car.activeSelf);
         Assert.InRange(PlayerZ - z, 14.5f, 15.5f);
         Assert.Null(SlotMesh(4));
+        // With the pool out of cars none is placed, play goes on, and the lanes are freed for later.
+        Manager.SlotMesh1 = Manager.SlotMesh2 = Manager.SlotMesh3 = null;
+        foreach (string type in new[] { "car_red", "car_blue" })
+            for (GameObject taken; (taken = ObjectPool.instance.GetObjectForType(type, true)) != null; car = taken)
+                taken.SetActive(false);
+        Run(600);
+        ObjectPool.instance.PoolObject(car);
+        RunUntil(() => car.activeSelf);
     }
 
     [Fact]
