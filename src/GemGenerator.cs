@@ -93,13 +93,13 @@ public class GemGenerator : MonoBehaviour {
 	/// Gems are spaced one unit apart starting generateDistance (12) ahead, so 5 gems fill z+12 to
 	/// z+16.
 	/// </summary>
-	void addGems(int slot, int count, string gameName){
+	void addGems(int slot, int count, string gemName){
 		switch(slot){
 		case 1:
 			tempPosZ = 0;
 			for(int i=0;i < countRandom ; i++){
 				gemCount += 1;
-				gemAdd = ObjectPool.instance.GetObjectForType(gameName, true);
+				gemAdd = ObjectPool.instance.GetObjectForType(gemName, true);
 				gemAdd.transform.position = new Vector3(gameManager.SlotPosition1.position.x,gameManager.SlotPosition1.position.y
 					,player.transform.position.z + generateDistance + tempPosZ);
 				// The unique "GEM" + gemCount name lets checkForLastGem find each gem again.
@@ -115,7 +115,7 @@ public class GemGenerator : MonoBehaviour {
 			tempPosZ = 0;
 			for(int i=0;i < countRandom ; i++){
 				gemCount += 1;
-				gemAdd = ObjectPool.instance.GetObjectForType(gameName, true);
+				gemAdd = ObjectPool.instance.GetObjectForType(gemName, true);
 				gemAdd.transform.position = new Vector3(gameManager.SlotPosition2.position.x,gameManager.SlotPosition2.position.y
 					,player.transform.position.z + generateDistance + tempPosZ);
 				gemAdd.name = "GEM" + gemCount.ToString();
@@ -130,7 +130,7 @@ public class GemGenerator : MonoBehaviour {
 			tempPosZ = 0;
 			for(int i=0;i < countRandom ; i++){
 				gemCount += 1;
-				gemAdd = ObjectPool.instance.GetObjectForType(gameName, true);
+				gemAdd = ObjectPool.instance.GetObjectForType(gemName, true);
 				gemAdd.transform.position = new Vector3(gameManager.SlotPosition3.position.x,gameManager.SlotPosition3.position.y
 					,player.transform.position.z + generateDistance + tempPosZ);
 				gemAdd.name = "GEM" + gemCount.ToString();
@@ -145,7 +145,7 @@ public class GemGenerator : MonoBehaviour {
 			tempPosZ = 0;
 			for(int i=0;i < countRandom ; i++){
 				gemCount += 1;
-				gemAdd = ObjectPool.instance.GetObjectForType(gameName, true);
+				gemAdd = ObjectPool.instance.GetObjectForType(gemName, true);
 				gemAdd.transform.position = new Vector3(gameManager.SlotPosition4.position.x,gameManager.SlotPosition4.position.y
 					,player.transform.position.z + generateDistance +tempPosZ);
 				gemAdd.name = "GEM" + gemCount.ToString();
